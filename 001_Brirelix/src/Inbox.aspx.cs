@@ -92,7 +92,7 @@ namespace Brirelix
 			AttachedFiles files = AttachedFiles.GetFromCache(this);
 			foreach(object faxBody in collSelFaxes)
 			{	
-				string strFaxFile = Utilities.GetFaxFilename(zfUserSession, BrirelixFolder.inbox, GetBodyFromSelected(faxBody));
+				string strFaxFile = Utilities.GetFaxFilename(zfUserSession, BrirelixFolder.Inbox, GetBodyFromSelected(faxBody));
                 // An empty file name means the fax has no file, so it is skipped.
                 if (strFaxFile != string.Empty)
 				    files.Add(new AttachedFile(strFaxFile));
@@ -160,8 +160,8 @@ namespace Brirelix
 			
 			tc = new TableCell();
 			HtmlImage img = new HtmlImage();
-			img.Src = Utilities.GetIconFromStatus(msgInfo, BrirelixFolder.inbox);
-			img.Alt = rm.GetString(Utilities.GetResourceNameFromStatus(msgInfo, BrirelixFolder.inbox));
+			img.Src = Utilities.GetIconFromStatus(msgInfo, BrirelixFolder.Inbox);
+			img.Alt = rm.GetString(Utilities.GetResourceNameFromStatus(msgInfo, BrirelixFolder.Inbox));
 			tc.Controls.Add(img);
 			tr.Cells.Add(tc);
 

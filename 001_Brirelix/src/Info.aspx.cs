@@ -43,7 +43,7 @@ namespace Brirelix
 			// uses the outbox.
 			BrirelixFolder folder = (BrirelixFolder) int.Parse(Request.Params["folder"]);
 			Message msg;
-			if(folder == BrirelixFolder.inbox)
+			if(folder == BrirelixFolder.Inbox)
 			{
 				msg = zfUserSession.Inbox.GetMsg(Request.Params["fax"]);
 			}

@@ -54,7 +54,7 @@ namespace Brirelix
 			Response.BinaryWrite(bytes);
 
 			//	When viewing inbox mark message as read.
-			if (folder == BrirelixFolder.zfInbox)
+			if (folder == BrirelixFolder.Inbox)
 				zfUserSession. Inbox. GetMsg(fax). MarkMsgAsRead();
 			
 			// The inbox message is marked read only after its bytes were written, so a failed read

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="Brirelix.EndBanner" AutoEventWireup="false" %>
+<hr />

@@ -1,0 +1,24 @@
+<%@ Page Language="C#" Inherits="Brirelix.Outbox" AutoEventWireup="false" %>
+<%@ Register TagPrefix="zf" TagName="TitleBanner" Src="TitleBanner.ascx" %>
+<%@ Register TagPrefix="zf" TagName="EndBanner" Src="EndBanner.ascx" %>
+<%@ Register TagPrefix="zf" TagName="FolderItems" Src="FolderItems.ascx" %>
+<html>
+<head><title id="title" runat="server"></title><link rel="stylesheet" href="styles.css" />
+<script type="text/javascript">
+function OnInfo(body)
+{
+	window.open("Info.aspx?folder=1&fax=" + body, "Info", "width=520,height=420,resizable=yes,scrollbars=yes");
+}
+</script>
+</head>
+<body>
+<form id="frmOutbox" runat="server">
+<zf:TitleBanner runat="server" />
+<p class="tabs"><a href="Inbox.aspx"><asp:Label id="lblIn" runat="server" /></a> <a href="Outbox.aspx"><asp:Label id="lblOut" runat="server" /></a> <a href="SendFax.aspx"><asp:Label id="lblSend" runat="server" /></a></p>
+<p><asp:LinkButton id="lbtnForward" runat="server" /> &nbsp; <asp:LinkButton id="lbtnDelete" runat="server" /> &nbsp;
+<asp:LinkButton id="lbtnRush" runat="server" /> &nbsp; <asp:LinkButton id="lbtnHold" runat="server" /> &nbsp; <asp:LinkButton id="lbtnRelease" runat="server" /></p>
+<zf:FolderItems id="fiOutbox" runat="server" />
+<zf:EndBanner runat="server" />
+</form>
+</body>
+</html>
