@@ -181,7 +181,7 @@ namespace Brirelix
 <!--
     function OnAdd()
     {
-        var to = opener.document.forms.item(""SendFax"").all.item(""txtTo"");
+        var to = opener.document.forms[""SendFax""].elements[""txtTo""];
         var frm = document." + this.Parent.ClientID + @";
         var strAddr = """";
 
@@ -194,11 +194,11 @@ namespace Brirelix
             if (cbx.checked)
             {
                 var tc, strTo, strOrg, strNum;
-                tc = eval(""frm.all.item(\""" + this.ClientID + @"_to"" + i + ""\"")"");
+                tc = document.getElementById(""" + this.ClientID + @"_to"" + i);
                 strTo = tc.innerText;
-                tc = eval(""frm.all.item(\""" + this.ClientID + @"_org"" + i + ""\"")"");
+                tc = document.getElementById(""" + this.ClientID + @"_org"" + i);
                 strOrg = tc.innerText;
-                tc = eval(""frm.all.item(\""" + this.ClientID + @"_num"" + i + ""\"")"");
+                tc = document.getElementById(""" + this.ClientID + @"_num"" + i);
                 strNum = tc.innerText;
 
                 if (strAddr.length > 0) strAddr = strAddr + ""; "";

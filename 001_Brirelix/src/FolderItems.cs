@@ -224,7 +224,7 @@ namespace Brirelix
 				{
 					// Only checked boxes are posted, so missing keys mean unselected; the name
 					// must match the cb id set by the row builder.
-					string sItem = Request.Form[this.UniqueID + ":cb" + i];
+					string sItem = Request.Form[this.UniqueID + "$cb" + i];
 					if(sItem != null)
 						list.Add(sItem);
 				}

@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.Net;
+using Xunit;
+
+namespace Brirelix.Tests
+{
+	/// <summary>
+	/// A second site beside the first: French forced, no address-book server, two faxes a page.
+	/// </summary>
+	public class VariantSite : Site
+	{
+		public VariantSite() : base(new Dictionary<string, string> {
+			{ "Brirelix.Web.ForceLanguage", "fr" },
+			{ "Brirelix.Web.MSXServer", "" },
+			{ "Brirelix.Web.ItemsPerPage", "2" } })
+		{
+		}
+	}
+
+	public class VariantSiteTests : IClassFixture<VariantSite>
+	{
+		private readonly Browser alice;
+
+		public VariantSiteTests(VariantSite site)
+		{
+			alice = new Browser(site, "alice", "alice-fax");
+			alice.AcceptLanguage = "de";
+		}
+
+		[Fact]
+		public void InboxPagesThroughFaxesInTheForcedLanguage()
+		{
+			alice.Get("Inbox.aspx");
+			Assert.Contains("<title id=\"title\">Boîte de réception</title>", WebUtility.HtmlDecode(alice.Html));
+			Assert.Contains("Éléments 1 à 2 sur 4", WebUtility.HtmlDecode(alice.Html));
+			Assert.Contains("fax=00000004", WebUtility.HtmlDecode(alice.Html));
+
+			alice.PostBack("fiInbox$ibtnNext");
+			Assert.Contains("Éléments 3 à 4 sur 4", WebUtility.HtmlDecode(alice.Html));
+			Assert.Contains("fax=00000001", WebUtility.HtmlDecode(alice.Html));
+			Assert.DoesNotContain("fax=00000004", WebUtility.HtmlDecode(alice.Html));
+
+			alice.PostBack("fiInbox$ibtnNext");
+			Assert.Contains("Éléments 3 à 4 sur 4", WebUtility.HtmlDecode(alice.Html));
+			alice.PostBack("fiInbox$ibtnFirst");
+			Assert.Contains("Éléments 1 à 2 sur 4", WebUtility.HtmlDecode(alice.Html));
+		}
+
+		[Fact]
+		public void NoAddressBookWithoutAServer()
+		{
+			string html = WebUtility.HtmlDecode(alice.Get("SendFax.aspx"));
+			Assert.DoesNotContain("id=\"lbtnTo\"", html);
+			Assert.Contains("<span id=\"lblTo\">À :</span>", html);
+		}
+	}
+}
