@@ -123,6 +123,8 @@ namespace Brirelix.Tests
 			alice.PostBack("lbtnFind", "txtSearch", "print");
 			// A contact with a company only is listed under its company's name.
 			Assert.Contains("atSearch_to0\" nowrap=\"\">Print Shop</td><td id=\"atSearch_org0\" nowrap=\"\"></td>", alice.Html);
+			alice.PostBack("lbtnFind", "txtSearch", "taylor");
+			Assert.Contains("atSearch_to0\" nowrap=\"\">Susan Taylor</td><td id=\"atSearch_org0\" nowrap=\"\"></td>", alice.Html);
 			alice.PostBack("lbtnFind", "txtSearch", "smith");
 			Match to = Regex.Match(alice.Html, "atSearch_to0\" nowrap=\"\">([^<]*)<.*?atSearch_org0\" nowrap=\"\">([^<]*)<.*?atSearch_num0\" nowrap=\"\">([^<]*)<", RegexOptions.Singleline);
 			string fromBook = WebUtility.HtmlDecode(to.Groups[1].Value + "@" + to.Groups[2].Value + "@" + to.Groups[3].Value);

@@ -79,6 +79,7 @@ namespace Brirelix.Tests
 		{
 			Process.Start("kill", "-TERM " + serve.Id).WaitForExit();
 			serve.WaitForExit(20000);
+			Directory.Delete(Data, true);
 		}
 	}
 
