@@ -216,11 +216,14 @@ namespace ZfLib
 		internal Outbox(string dir) : base(dir) {}
 	}
 
-	public class Messages
+	/// <summary>
+	/// A read-only list, as the API's collections are.
+	/// </summary>
+	public class ItemList<T> : IEnumerable
 	{
 		private ArrayList list;
 
-		internal Messages(ArrayList list)
+		internal ItemList(ArrayList list)
 		{
 			this.list = list;
 		}
@@ -230,10 +233,20 @@ namespace ZfLib
 			get { return list.Count; }
 		}
 
-		public Message this[int i]
+		public T this[int i]
 		{
-			get { return (Message) list[i]; }
+			get { return (T) list[i]; }
 		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return list.GetEnumerator();
+		}
+	}
+
+	public class Messages : ItemList<Message>
+	{
+		internal Messages(ArrayList list) : base(list) {}
 	}
 
 	public interface Message
@@ -378,29 +391,9 @@ namespace ZfLib
 		}
 	}
 
-	public class MessageHistories : IEnumerable
+	public class MessageHistories : ItemList<MessageHistory>
 	{
-		private ArrayList list;
-
-		internal MessageHistories(ArrayList list)
-		{
-			this.list = list;
-		}
-
-		public int Count
-		{
-			get { return list.Count; }
-		}
-
-		public MessageHistory this[int i]
-		{
-			get { return (MessageHistory) list[i]; }
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return list.GetEnumerator();
-		}
+		internal MessageHistories(ArrayList list) : base(list) {}
 	}
 
 	public class MessageHistory

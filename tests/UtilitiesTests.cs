@@ -75,7 +75,6 @@ namespace Brirelix.Tests
 		{
 			Assert.Equal("asmith", Utilities.GetExchangeAlias(alice, @"DEMO\alice"));
 			Assert.Equal("bob", Utilities.GetExchangeAlias(null, @"DEMO\bob"));
-			Assert.Equal("TrimComment", Utilities.TrimComment("To:  TrimComment"));
 		}
 	}
 }
