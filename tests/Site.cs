@@ -123,9 +123,7 @@ namespace Brirelix.Tests
 		/// </summary>
 		public string PostBack(string target, params string[] fields)
 		{
-			Dictionary<string, string> form = new Dictionary<string, string>();
-			foreach (Match m in Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-				form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
+			Dictionary<string, string> form = HiddenFields();
 			for (int i = 0; i + 1 < fields.Length; i += 2)
 				form[fields[i]] = fields[i + 1];
 			if (target.Contains("ibtn"))
@@ -151,18 +149,24 @@ namespace Brirelix.Tests
 			string boundary = "----brirelix" + Guid.NewGuid().ToString("N");
 			MemoryStream body = new MemoryStream();
 			Action<string> write = delegate(string s) { byte[] b = Encoding.UTF8.GetBytes(s); body.Write(b, 0, b.Length); };
-			foreach (Match m in Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-			{
-				if (m.Groups[1].Value != "__EVENTTARGET")
-					write("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + m.Groups[1].Value + "\"\r\n\r\n" + WebUtility.HtmlDecode(m.Groups[2].Value) + "\r\n");
-			}
-			write("--" + boundary + "\r\nContent-Disposition: form-data; name=\"__EVENTTARGET\"\r\n\r\n" + target + "\r\n");
+			Dictionary<string, string> form = HiddenFields();
+			form["__EVENTTARGET"] = target;
+			foreach (KeyValuePair<string, string> f in form)
+				write("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + f.Key + "\"\r\n\r\n" + f.Value + "\r\n");
 			write("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + field + "\"; filename=\"" + fileName + "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
 			body.Write(content, 0, content.Length);
 			write("\r\n--" + boundary + "--\r\n");
 			HttpWebRequest request = Request(Url.PathAndQuery.TrimStart('/'), "POST");
 			request.ContentType = "multipart/form-data; boundary=" + boundary;
 			return Send(request, body.ToArray());
+		}
+
+		private Dictionary<string, string> HiddenFields()
+		{
+			Dictionary<string, string> form = new Dictionary<string, string>();
+			foreach (Match m in Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+				form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
+			return form;
 		}
 
 		private HttpWebRequest Request(string page, string method)
