@@ -30,6 +30,7 @@ http {
 	uwsgi_temp_path $work/nginx/uwsgi;
 	scgi_temp_path $work/nginx/scgi;
 	client_max_body_size 20m;
+	charset utf-8;
 	server {
 		listen 127.0.0.1:$port;
 		root $webroot;

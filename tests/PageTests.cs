@@ -179,6 +179,7 @@ namespace Brirelix.Tests
 		{
 			alice.AcceptLanguage = "de-DE,de;q=0.9,en;q=0.5";
 			Assert.Contains("<title id=\"title\">Posteingang</title>", alice.Get("Inbox.aspx"));
+			Assert.Contains("Löschen", alice.Get("Outbox.aspx"));
 		}
 
 		[Fact]

@@ -206,8 +206,11 @@ namespace Brirelix.Tests
 				response.Close();
 				return Get(location.PathAndQuery.TrimStart('/'));
 			}
+			// Decoded as a browser does: by the charset the response names, else Latin-1.
+			Match charset = Regex.Match(response.ContentType ?? "", "charset=\"?([^;\"]+)", RegexOptions.IgnoreCase);
+			Encoding encoding = charset.Success ? Encoding.GetEncoding(charset.Groups[1].Value) : Encoding.GetEncoding("ISO-8859-1");
 			using (response)
-			using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+			using (StreamReader reader = new StreamReader(response.GetResponseStream(), encoding))
 			{
 				Status = response.StatusCode;
 				Url = response.ResponseUri;
