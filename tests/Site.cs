@@ -25,9 +25,10 @@ namespace Brirelix.Tests
 		public static string CopyData()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "brirelix-test-" + Guid.NewGuid().ToString("N"));
-			foreach (string file in Directory.GetFiles(Path.Combine(Root, "stubs", "data"), "*", SearchOption.AllDirectories))
+			string source = Path.Combine(Root, "stubs", "data");
+			foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
 			{
-				string target = dir + file.Substring(Path.Combine(Root, "stubs", "data").Length);
+				string target = dir + file.Substring(source.Length);
 				Directory.CreateDirectory(Path.GetDirectoryName(target));
 				File.Copy(file, target);
 			}

@@ -30,20 +30,18 @@ namespace Brirelix.Tests
 		[Fact]
 		public void InboxPagesThroughFaxesInTheForcedLanguage()
 		{
-			alice.Get("Inbox.aspx");
-			Assert.Contains("<title id=\"title\">Boîte de réception</title>", WebUtility.HtmlDecode(alice.Html));
-			Assert.Contains("Éléments 1 à 2 sur 4", WebUtility.HtmlDecode(alice.Html));
-			Assert.Contains("fax=00000004", WebUtility.HtmlDecode(alice.Html));
+			string html = WebUtility.HtmlDecode(alice.Get("Inbox.aspx"));
+			Assert.Contains("<title id=\"title\">Boîte de réception</title>", html);
+			Assert.Contains("Éléments 1 à 2 sur 4", html);
+			Assert.Contains("fax=00000004", html);
 
-			alice.PostBack("fiInbox$ibtnNext");
-			Assert.Contains("Éléments 3 à 4 sur 4", WebUtility.HtmlDecode(alice.Html));
-			Assert.Contains("fax=00000001", WebUtility.HtmlDecode(alice.Html));
-			Assert.DoesNotContain("fax=00000004", WebUtility.HtmlDecode(alice.Html));
+			html = WebUtility.HtmlDecode(alice.PostBack("fiInbox$ibtnNext"));
+			Assert.Contains("Éléments 3 à 4 sur 4", html);
+			Assert.Contains("fax=00000001", html);
+			Assert.DoesNotContain("fax=00000004", html);
 
-			alice.PostBack("fiInbox$ibtnNext");
-			Assert.Contains("Éléments 3 à 4 sur 4", WebUtility.HtmlDecode(alice.Html));
-			alice.PostBack("fiInbox$ibtnFirst");
-			Assert.Contains("Éléments 1 à 2 sur 4", WebUtility.HtmlDecode(alice.Html));
+			Assert.Contains("Éléments 3 à 4 sur 4", WebUtility.HtmlDecode(alice.PostBack("fiInbox$ibtnNext")));
+			Assert.Contains("Éléments 1 à 2 sur 4", WebUtility.HtmlDecode(alice.PostBack("fiInbox$ibtnFirst")));
 		}
 
 		[Fact]
