@@ -311,15 +311,14 @@ namespace ZfLib
 		}
 
 		/// <summary>
-		/// A message in progress fails; a finished one has nothing left to abort and is cleared.
+		/// A message in progress fails; a finished one has nothing left to abort.
 		/// </summary>
 		public void AbortMsg()
 		{
 			StatusEnum status = Status;
 			if (status == StatusEnum.szOK || status == StatusEnum.szWarning || status == StatusEnum.szFailed)
-				DeleteMsg(true);
-			else
-				Save("status", StatusEnum.szFailed.ToString());
+				throw new COMException("The message is finished: " + strFile);
+			Save("status", StatusEnum.szFailed.ToString());
 		}
 
 		public void RushMsg()

@@ -97,7 +97,7 @@ namespace Brirelix.Tests
 			alice.PostBack("lbtnRush", "fiOutbox$cb0", held);
 			Assert.Contains("priority=High", File.ReadAllText(Outbox("00000003.msg")));
 
-			// A failed fax is finished: aborting it clears it from the outbox.
+			// A failed fax is finished: it is deleted, as there is nothing left to abort.
 			alice.PostBack("lbtnDelete", "fiOutbox$cb1", "00000002:" + (int) ZfLib.StatusEnum.szFailed);
 			Assert.False(File.Exists(Outbox("00000002.msg")));
 			Assert.False(File.Exists(Outbox("00000002.tif")));
@@ -139,7 +139,7 @@ namespace Brirelix.Tests
 			alice.Url = sendUrl;
 			alice.PostBack("", "txtTo", fromBook);
 			Assert.Contains(">report.tif</span>", alice.Html);
-			alice.PostBack("lbtnSend", "txtTo", fromBook + "; Tom Brown@+44 161 496 0002", "txtSubject", "Quarterly figures",
+			alice.PostBack("lbtnSend", "txtTo", fromBook + "; Tom Brown@+44 161 496 0002;", "txtSubject", "Quarterly figures",
 				"ddCoversheet", "Confidential", "ddPriority", "Normal", "ddLetterhead", "Company", "txtNote", "See the figures.");
 			Assert.Contains("SentFax.aspx", alice.Url.ToString());
 

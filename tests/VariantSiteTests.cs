@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using Xunit;
 
@@ -19,10 +20,12 @@ namespace Brirelix.Tests
 
 	public class VariantSiteTests : IClassFixture<VariantSite>
 	{
+		private readonly VariantSite site;
 		private readonly Browser alice;
 
 		public VariantSiteTests(VariantSite site)
 		{
+			this.site = site;
 			alice = new Browser(site, "alice", "alice-fax");
 			alice.AcceptLanguage = "de";
 		}
@@ -50,6 +53,16 @@ namespace Brirelix.Tests
 			string html = WebUtility.HtmlDecode(alice.Get("SendFax.aspx"));
 			Assert.DoesNotContain("id=\"lbtnTo\"", html);
 			Assert.Contains("<span id=\"lblTo\">À :</span>", html);
+		}
+
+		[Fact]
+		public void SessionEndIsLoggedWithItsUser()
+		{
+			// The site never ends a session itself, so a page of the test's own abandons it, as a
+			// timeout would.
+			File.WriteAllText(Path.Combine(site.Data, "web", "Abandon.aspx"), "<%@ Page Language=\"C#\" %><% Session.Abandon(); %>");
+			alice.Get("Abandon.aspx");
+			Assert.Matches(", alice\n[^\n]* --- Session End ---", File.ReadAllText(Path.Combine(site.Data, "Brirelix.log")));
 		}
 	}
 }

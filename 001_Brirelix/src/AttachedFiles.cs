@@ -31,14 +31,13 @@ namespace Brirelix
 		{
 			Cache cache = (Cache) page.Cache;
 
-			// Get is called twice, so the entry can expire in between and the cast then yields
-			// null.
-			if (cache.Get(Key(page)) != null)
+			AttachedFiles af = (AttachedFiles) cache.Get(Key(page));
+			if (af != null)
 			{
-				return (AttachedFiles) cache.Get(Key(page));
+				return af;
 			}
 
-			AttachedFiles af = new AttachedFiles();
+			af = new AttachedFiles();
 
 			// Sliding expiration matches the session timeout; when the entry drops out,
 			// DeleteFiles removes the uploaded temporary files.

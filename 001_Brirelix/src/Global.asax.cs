@@ -38,6 +38,7 @@ namespace Brirelix
 		{
 			ApplicationLog.WriteTrace("--- Session Start ---");
 			ApplicationLog.WriteTrace(string.Format("(SessionID, User): {0}, {1}", Session.SessionID, User.Identity.Name));
+			Session["User"] = User.Identity.Name;
 		}
 		
 		protected void Application_BeginRequest(Object sender, EventArgs e)
@@ -58,8 +59,9 @@ namespace Brirelix
 
 		protected void Session_End(Object sender, EventArgs e)
 		{
-			// Session_End runs without a request, so User may be unavailable here.
-			ApplicationLog.WriteTrace(string.Format("(SessionID, User): {0}, {1}", Session.SessionID, User.Identity.Name));
+			// Session_End runs without a request, so User is unavailable here; the name comes from
+			// the session, where Session_Start put it.
+			ApplicationLog.WriteTrace(string.Format("(SessionID, User): {0}, {1}", Session.SessionID, Session["User"]));
 			ApplicationLog.WriteTrace("--- Session End ---");
 		}
 

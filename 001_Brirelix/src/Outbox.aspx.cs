@@ -219,7 +219,8 @@ namespace Brirelix
 			foreach(object o in alSelected)
 			{
 				status = GetStatusFromSelected(o);
-				if(status == StatusEnum.Delayed || status == StatusEnum.Held)
+				if(status == StatusEnum.Delayed || status == StatusEnum.Held ||
+					status == StatusEnum.spostSent || status == StatusEnum.spostBad)
 				{
 					obox.GetMsg(GetBodyFromSelected(o)).DeleteMsg(true);
 				}

@@ -253,7 +253,7 @@ namespace Brirelix
 
 			//Parse recipient list.
 			int nStartIndex = -1, nLastIndex;
-			string strReg = this.txtTo.Text;
+			string strReg = this.txtTo.Text.TrimEnd(';'); //The validator allows one trailing semicolon.
 			PrevRecipCookie prc = new PrevRecipCookie(this);
 			string strAddr;
 			AddressItem ai;

@@ -206,6 +206,11 @@ namespace Brirelix
 					this. lblAddrSeach. CssClass = "listerror";
 					this. lblAddrSeach. Text = "An error occurred. Please check the version of cdo.dll. (" + ec. Message + ")";
 				}
+				catch (Exception c)
+				{
+					this. lblAddrSeach. CssClass = "listerror";
+					this. lblAddrSeach. Text = c. Message;
+				}
 			}
 			return;
 		}

@@ -40,6 +40,7 @@ namespace Brirelix
 			// A zero-length stream is reported as text instead of an empty image.
 			if (stat. cbSize == 0)
 			{
+				Response. ContentType = "text/plain";
 				Response. Write("Error: Unable to retrieve fax");
 				return;
 			}
