@@ -1,5 +1,5 @@
 #!/bin/bash
-# Starts the site: fastcgi-mono-server4 for the web root 001_Brirelix/ behind nginx with basic
+# Starts the site: fastcgi-mono-server4 for the web root Brirelix/ behind nginx with basic
 # authentication over stubs/htpasswd.
 # Usage: ./serve.sh [port (8080)] [data folder (a fresh copy of stubs/data)]
 # WEBROOT in the environment serves another copy of the web root. Ctrl-C or SIGTERM stops both.
@@ -7,7 +7,7 @@ set -e
 here=$(cd "$(dirname "$0")" && pwd)
 port=${1:-8080}
 work=${2:-}
-webroot=${WEBROOT:-$here/001_Brirelix}
+webroot=${WEBROOT:-$here/Brirelix}
 if [ -z "$work" ]; then
 	work=$(mktemp -d /tmp/brirelix.XXXXXX)
 	cp -r "$here/stubs/data/." "$work/"

@@ -53,7 +53,7 @@ namespace Brirelix.Tests
 			if (settings != null)
 			{
 				string webroot = Path.Combine(Data, "web");
-				Process.Start("cp", "-r \"" + Path.Combine(Root, "001_Brirelix") + "\" \"" + webroot + "\"").WaitForExit();
+				Process.Start("cp", "-r \"" + Path.Combine(Root, "Brirelix") + "\" \"" + webroot + "\"").WaitForExit();
 				string config = File.ReadAllText(Path.Combine(webroot, "Web.config"));
 				foreach (KeyValuePair<string, string> setting in settings)
 					config = Regex.Replace(config, "key=\"" + Regex.Escape(setting.Key) + "\" value=\"[^\"]*\"", "key=\"" + setting.Key + "\" value=\"" + setting.Value + "\"");
