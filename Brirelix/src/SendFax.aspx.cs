@@ -18,7 +18,7 @@ namespace Brirelix
 	/// </summary>
 	public class SendFax : PageBase
 	{
-		private const string strSserddaRegex = @"[^;@]+(@[^;@]+)?@[0-9,\-()+ ]+";
+		private const string strAddressRegex = @"[^;@]+(@[^;@]+)?@[0-9,\-()+ ]+";
 		private const string strAddressesRegex = @"[^;@]+(@[^;@]+)?@[0-9,\-()+ ]+(;[^;@]+(@[^;@]+)?@[0-9,\-()+ ]+)*;?";
 		private const string SESSION_SENDPAGE_VISITNUMBER = "ZfSendVisit";
 
