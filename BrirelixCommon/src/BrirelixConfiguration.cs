@@ -221,7 +221,7 @@ namespace Brirelix.Common
 				if (strBrirelixServer != string.Empty)
 					return strBrirelixServer;
 				else if (strBrirelix != string.Empty)
-					return Path.Combine(strBrirelix, @"" + "Server");
+					return Path.Combine(strBrirelix, "Server");
 				else
 					return string.Empty;
 			}
@@ -235,7 +235,7 @@ namespace Brirelix.Common
 				if (strBrirelixSystem != string.Empty)
 					return strBrirelixSystem;
 				else if (strBrirelix != string.Empty)
-					return Path.Combine(strBrirelix, @"" + "System");
+					return Path.Combine(strBrirelix, "System");
 				else
 					return string.Empty;
 			}
@@ -249,7 +249,7 @@ namespace Brirelix.Common
 				if (strBrirelixUsers != string.Empty)
 					return strBrirelixUsers;
 				else if (strBrirelix != string.Empty)
-					return Path.Combine(strBrirelix, @"" + "Users");
+					return Path.Combine(strBrirelix, "Users");
 				else
 					return string.Empty;
 			}
@@ -263,7 +263,7 @@ namespace Brirelix.Common
 				if (strBrirelixRequest != string.Empty)
 					return strBrirelixRequest;
 				else if (strBrirelix != string.Empty)
-					return Path.Combine(strBrirelix, @"" + "Request");
+					return Path.Combine(strBrirelix, "Request");
 				else
 					return string.Empty;
 			}
