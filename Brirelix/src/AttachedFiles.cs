@@ -29,7 +29,7 @@ namespace Brirelix
 	
 		public static AttachedFiles GetFromCache(Page page)
 		{
-			Cache cache = (Cache) page.Cache;
+			Cache cache = page.Cache;
 
 			AttachedFiles af = (AttachedFiles) cache.Get(Key(page));
 			if (af != null)

@@ -140,7 +140,7 @@ namespace Brirelix
 			if(nImageSize > 0)
 			{
 				if(nImageSize > 1024)
-					tc.Text = ((float)(nImageSize / 1024f)).ToString("f0") + " " + this.rm.GetString("KB");
+					tc.Text = (nImageSize / 1024f).ToString("f0") + " " + this.rm.GetString("KB");
 				else
 					tc.Text = ((float)nImageSize).ToString("f0") + " " + this.rm.GetString("B");
 			}

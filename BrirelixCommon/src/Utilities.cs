@@ -271,7 +271,7 @@ namespace Brirelix.Common
 			string strImageFile = string.Empty;
 			try
 			{
-				strImageFile = (((zfMsgs[nFax] as Msg).GetMsgInfo()) as MessageInfo).ImageFilePath;
+				strImageFile = (zfMsgs[nFax] as Msg).GetMsgInfo().ImageFilePath;
 			}
 			catch (Exception eExc)
 			{
