@@ -35,7 +35,7 @@ namespace Brirelix
 			UCOMIStream oFaxStream = Brirelix.Common.Utilities. GetFaxStream(zfUserSession, folder, fax);
 			//	Determine size of fax
 			STATSTG stat;
-			int grfStateFlag = 0, reserved = 0;
+			int grfStateFlag = 0;
 			oFaxStream. Stat(out stat, grfStateFlag);
 			// A zero-length stream is reported as text instead of an empty image.
 			if (stat. cbSize == 0)
@@ -49,7 +49,7 @@ namespace Brirelix
 			byte[] bytes = new byte[stat.cbSize];
 			//Read in raw document object
 			//	relax internal bytes read return count for now
-			oFaxStream. Read(bytes, (int) stat.cbSize, (System. IntPtr) reserved);
+			oFaxStream. Read(bytes, (int) stat.cbSize, IntPtr.Zero);
 
 			//Dump raw document to open HTTP Communication stream for Browser to display
 			Response.BinaryWrite(bytes);
